@@ -140,6 +140,49 @@ namespace GALROREN.Ink
 			m_outputStream.WriteLine("name=" + m_outputFileName);
 		}
 		/// <summary>
+		/// Writes one ink stroke as a line of "(x y t)" packets: x and y in pixels, t in
+		/// milliseconds since 1970-01-01 UTC. Strokes of another type are only counted.
+		/// </summary>
+		private void WriteStroke(Stroke theStroke)
+		{
+			if (theStroke.ExtendedProperties.DoesPropertyExist(TimedInkPicture.strokeTypeGuid)
+				&& (StrokeTypes)theStroke.ExtendedProperties[TimedInkPicture.strokeTypeGuid].Data != StrokeTypes.Ink)
+			{
+				m_numNonInkStrokes++;
+				return;
+			}
+			long startTime = 0;
+			if (theStroke.ExtendedProperties.DoesPropertyExist(TimedInkPicture.startTimeGuid))
+			{
+				DateTime start = DateTime.FromFileTimeUtc((long)theStroke.ExtendedProperties[TimedInkPicture.startTimeGuid].Data);
+				startTime = (long)(start - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalMilliseconds;
+			}
+			else
+				m_numTimelessStrokes++;
+			int[] ticks = null;
+			float sampleRate = 120.0f;
+			if (HasTimerTicks(theStroke))
+				ticks = theStroke.GetPacketValuesByProperty(PacketProperty.TimerTick);
+			else
+			{
+				m_numInterpolatedStrokes++;
+				if (theStroke.ExtendedProperties.DoesPropertyExist(TimedInkPicture.sampleRateGuid))
+					sampleRate = (float)theStroke.ExtendedProperties[TimedInkPicture.sampleRateGuid].Data;
+			}
+			int[] xs = theStroke.GetPacketValuesByProperty(PacketProperty.X);
+			int[] ys = theStroke.GetPacketValuesByProperty(PacketProperty.Y);
+			Renderer renderer = new Renderer();
+			System.Text.StringBuilder line = new System.Text.StringBuilder("{ ");
+			for (int i = 0; i < xs.Length; i++)
+			{
+				Point p = new Point(xs[i], ys[i]);
+				renderer.InkSpaceToPixel(m_graphics, ref p);
+				long t = startTime + (ticks != null ? ticks[i] - ticks[0] : (long)(i * 1000 / sampleRate));
+				line.AppendFormat("({0} {1} {2})", p.X, p.Y, t);
+			}
+			m_outputStream.WriteLine(line.Append(" }").ToString());
+		}
+		/// <summary>
 		/// True only when the stroke's packet layout includes the timer tick property.
 		/// </summary>
 		private bool HasTimerTicks(Stroke theStroke)

@@ -27,10 +27,9 @@ namespace GALROREN.Ink
 			{
 				if (arg.EndsWith(".ink.gif")||arg.EndsWith(".ink")||arg.EndsWith(".gif"))
 				{
-					// No separator is added after the directory, so "a\\b.ink" becomes
-					// "aconvertedInk\\b.ink" and a bare name goes to "convertedInk\\b.ink"; only
-					// the latter matches the folder created above.
-					string fileName = Path.GetDirectoryName(arg)+targetFolderName + "\\" + Path.GetFileName(arg);
+					// Every file goes to the folder created above, so "a\\b.ink" becomes
+					// "convertedInk\\b.ink".
+					string fileName = Path.Combine(targetFolderName, Path.GetFileName(arg));
 					Console.WriteLine(fileName);
 					InkToInkConverter inkConverter = new InkToInkConverter(arg,fileName);
 					inkConverter.ConvertInk();

@@ -61,6 +61,7 @@ namespace GALROREN.Ink
                 m_property = value;
                 // Invalidating makes the graph panel repaint for the newly chosen property.
                 graphPanel.Invalidate();
+                UpdateStrokeText();
             }
         }
         #endregion
@@ -69,6 +70,13 @@ namespace GALROREN.Ink
 
         private void UpdateStrokeText()
         {
+            System.Text.StringBuilder text = new System.Text.StringBuilder("Stroke Data:");
+            if (null != Stroke)
+            {
+                foreach (int value in Stroke.GetPacketValuesByProperty(StrokeProperty))
+                    text.Append("\n").Append(value);
+            }
+            strokeTextBox.Text = text.ToString();
         }
 
         private void UpdateStroke()
@@ -102,6 +110,7 @@ namespace GALROREN.Ink
                 // lacks it, the selection does not match any item.
                 parameterComboBox.SelectedValue = StrokeProperty;
                 graphPanel.Invalidate();
+                UpdateStrokeText();
             }
         }
         #endregion
@@ -234,6 +243,28 @@ namespace GALROREN.Ink
         #endregion
 
         #region event handlers
+        /// <summary>
+        /// Graphs the chosen property's values across the panel, scaled to their range.
+        /// </summary>
+        private void StrokeAnalyzer_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+        {
+            if (null == Stroke)
+                return;
+            int[] data = Stroke.GetPacketValuesByProperty(StrokeProperty);
+            if (data.Length < 2)
+                return;
+            int min, max;
+            FindDataRange(data, out min, out max);
+            int width = graphPanel.ClientSize.Width - 1, height = graphPanel.ClientSize.Height - 1;
+            Point[] points = new Point[data.Length];
+            for (int i = 0; i < data.Length; i++)
+            {
+                points[i] = new Point(i * width / (data.Length - 1),
+                    height - (int)((long)(data[i] - min) * height / Math.Max(1, max - min)));
+            }
+            e.Graphics.DrawLines(Pens.Blue, points);
+        }
+
         private void parameterComboBox_SelectionChangeCommitted(object sender, System.EventArgs e)
         {
             // SelectedValue is the Guid of the chosen StrokeParameter because ValueMember is

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Microsoft.Ink;
+using GALROREN.Ink.FloorplanStudy;
 namespace GALROREN.Ink
 {
 	public partial class UserEntryForm : System.Windows.Forms.Form
@@ -12,6 +13,10 @@ namespace GALROREN.Ink
 		private string m_userName = null;
 		private string m_outputPath = null;
 		private int m_currentIndex=0;
+		/// <summary>
+		/// Folder of the scenario images: the ImageFolder setting, or the lab's folder without it.
+		/// </summary>
+		private static readonly string ImageFolder = System.Configuration.ConfigurationManager.AppSettings["ImageFolder"] ?? @"C:\galroren\DataCollection\AutoAdjusted\";
 
 
 		protected UserEntryInstructionSet InstructionSet
@@ -75,7 +80,7 @@ namespace GALROREN.Ink
 			//
 			this.InitializeComponent();
 
-			this.timedInkPicture.BackgroundImage = new Bitmap(@"C:\galroren\DataCollection\AutoAdjusted\Scenario01.bmp");
+			this.timedInkPicture.BackgroundImage = new Bitmap(ImageFolder + "Scenario01.bmp");
 			// The picture takes the bitmap's size. panel2 scrolls when that is larger than the
 			// panel.
 			this.timedInkPicture.Size = timedInkPicture.BackgroundImage.Size;
@@ -105,9 +110,9 @@ namespace GALROREN.Ink
 			// Id 5 give "data\Ann_Lee\Ann_Lee-2-5.ink.gif". FileMode.Create below overwrites an
 			// existing file.
 			string fileName = m_outputPath + m_userName + "-" + this.InstructionSet.Id + "-" +this.CurrentInstruction.Id +  ".ink.gif";
-			
+			if (m_currentIndex < m_instructionSet.ImageNames.Count)
 			{
-				this.timedInkPicture.BackgroundImage = new Bitmap(@"C:\galroren\DataCollection\AutoAdjusted\" + CurrentImageName);
+				this.timedInkPicture.BackgroundImage = new Bitmap(ImageFolder + CurrentImageName);
 				this.timedInkPicture.Size = timedInkPicture.BackgroundImage.Size;				
 			}
 			FileStream fs = null;
@@ -317,7 +322,7 @@ namespace GALROREN.Ink
 			else if (args.Length == 1)
 			{
 				inputFilePath = args[0];
-				outputFolder = @".\";
+				outputFolder = "." + Path.DirectorySeparatorChar;
 			} 
 
 			else if (args.Length == 3){
@@ -358,11 +363,11 @@ namespace GALROREN.Ink
 				MessageBox.Show(message,"Error loading instructions",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 				return;
 			}			// check paths
-			// The trailing backslash lets later code append names directly. For example, "data"
-			// becomes "data\".
-			if (!outputFolder.EndsWith(@"\"))
+			// The trailing separator lets later code append names directly. For example, "data"
+			// becomes "data/" here.
+			if (!outputFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
 			{
-				outputFolder += @"\";
+				outputFolder += Path.DirectorySeparatorChar;
 			}
 			if (!Directory.Exists(outputFolder))
 			{
@@ -411,7 +416,7 @@ namespace GALROREN.Ink
 					Application.Exit();
 					return;
 				}
-				string path = m_outputPath + m_userName + @"\";
+				string path = m_outputPath + m_userName + Path.DirectorySeparatorChar;
 				if (Directory.Exists(path))
 				{
 					m_userName = null;
@@ -450,6 +455,10 @@ namespace GALROREN.Ink
 
 
 		private void button1_Click(object sender, System.EventArgs e)
+		{
+		}
+
+		private void timedInkPicture_NewInAirPackets(object sender, InkCollectorNewInAirPacketsEventArgs e)
 		{
 		}
 

@@ -257,7 +257,7 @@ namespace GALROREN.Ink.FloorplanStudy
 			if (args.Length == 1) 
 			{
 				inputFilePath = args[0];
-				outputFilePath = @".\";
+				outputFilePath = "." + System.IO.Path.DirectorySeparatorChar;
 			}
 			else if (args.Length == 2)
 			{
@@ -294,8 +294,8 @@ namespace GALROREN.Ink.FloorplanStudy
 			}
 
 			// Paths are built by plain concatenation, so the directory must end with a separator.
-			if (!outputFilePath.EndsWith("\\"))
-				outputFilePath = outputFilePath + "\\";
+			if (!outputFilePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+				outputFilePath = outputFilePath + System.IO.Path.DirectorySeparatorChar;
 			if (!System.IO.Directory.Exists(outputFilePath))
 			{
 				MessageBox.Show("Specified output directory does not exist: " + outputFilePath, "Invocation Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -321,10 +321,12 @@ namespace GALROREN.Ink.FloorplanStudy
 				else
 				{
 					nameDialog.Dispose();
-					Application.Exit();
+					// Deferred until the window has finished showing, which Mono needs to quit
+					// cleanly.
+					BeginInvoke(new MethodInvoker(Application.Exit));
 					return;
 				}
-				String newDirPath = m_outputPath + m_userName + "\\";
+				String newDirPath = m_outputPath + m_userName + System.IO.Path.DirectorySeparatorChar;
 				if (System.IO.Directory.Exists(newDirPath))
 				{
 					// Rejects a name that is already in use, so one participant's files never land

@@ -13,6 +13,7 @@ namespace GALROREN.Ink.FloorplanStudy
 		string		m_setName;
 		string		m_id;
 		ArrayList	m_instructions = new ArrayList();
+		ArrayList	m_imageNames = new ArrayList();
 
 		public UserEntryInstructionSet(string setName, string id)
 		{
@@ -57,6 +58,20 @@ namespace GALROREN.Ink.FloorplanStudy
 			}
 		}
 
+		/// <summary>
+		/// Reads the instructions as the one-reader constructor does, then one image name per
+		/// non-blank line of the image list.
+		/// </summary>
+		public UserEntryInstructionSet(TextReader theReader, TextReader imageListReader) : this(theReader)
+		{
+			string line;
+			while ((line = imageListReader.ReadLine()) != null)
+			{
+				if (line.Trim() != "")
+					m_imageNames.Add(line.Trim());
+			}
+		}
+
 		public	string		SetName
 		{
 			get {return m_setName;}
@@ -70,6 +85,11 @@ namespace GALROREN.Ink.FloorplanStudy
 		public	ArrayList	Instructions
 		{
 			get {return m_instructions;}
+		}
+
+		public	ArrayList	ImageNames
+		{
+			get {return m_imageNames;}
 		}
 
 		/// <summary>
