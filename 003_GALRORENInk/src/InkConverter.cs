@@ -83,6 +83,9 @@ namespace GALROREN.Ink
 			sd.Visible = false;
 			sd.nowConvertingBox.Text = "";
 			sd.doneButton.Enabled = true;
+			// Mono's ShowDialog also disables a form that was shown before, so it is enabled
+			// again once it shows.
+			sd.VisibleChanged += delegate { sd.Enabled = true; };
 			// ShowDialog cannot be called on a visible form, hence the hide above. It blocks until
 			// Done closes the form, so the Graphics is disposed only afterwards.
 			sd.ShowDialog();
