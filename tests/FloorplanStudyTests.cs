@@ -22,7 +22,7 @@ public class FloorplanStudyTests : IDisposable
 	}
 
 	static UserEntryInstructionSet SampleSet() =>
-		new UserEntryInstructionSet(new StreamReader(Ui.Sample("instructions.txt")));
+		new UserEntryInstructionSet(new StringReader(File.ReadAllText(Ui.Sample("instructions.txt"))));
 
 	/// <summary>The study window over the sample set, opened by the participant of that name.</summary>
 	FloorplanForm Open(string name = "Ann Lee")
