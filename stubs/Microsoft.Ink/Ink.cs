@@ -14,7 +14,7 @@ namespace Microsoft.Ink
 	public class Ink
 	{
 		/// <summary>The clipboard data format that holds saved ink.</summary>
-		public const string InkSerializedFormat = "Ink Serialized Format";
+		private const string InkSerializedFormat = "Ink Serialized Format";
 		private const string Magic = "GINK1";
 		private static readonly byte[] GifApplicationId = Encoding.ASCII.GetBytes("GALINK01ISF");
 
