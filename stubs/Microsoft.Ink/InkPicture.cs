@@ -94,6 +94,8 @@ namespace Microsoft.Ink
 	{
 		private Stroke m_current;
 		private Cursor m_cursor;
+		/// <summary>The screen's dots per inch, read once.</summary>
+		private SizeF m_dpi;
 
 		public event InkCollectorCursorDownEventHandler CursorDown;
 		public event InkCollectorStrokeEventHandler Stroke;
@@ -121,14 +123,14 @@ namespace Microsoft.Ink
 		/// <summary>One packet at the mouse position, its X and Y turned from pixels into ink space.</summary>
 		private int[] Packet(Point location, bool down)
 		{
-			float dpiX, dpiY;
-			using (Graphics g = CreateGraphics()) { dpiX = g.DpiX; dpiY = g.DpiY; }
+			if (m_dpi.IsEmpty)
+				using (Graphics g = CreateGraphics()) m_dpi = new SizeF(g.DpiX, g.DpiY);
 			Guid[] description = m_current != null ? m_current.PacketDescription : DesiredPacketDescription;
 			int[] packet = new int[description.Length];
 			for (int i = 0; i < packet.Length; i++)
 			{
-				if (description[i] == PacketProperty.X) packet[i] = (int)Math.Round(location.X * 2540 / dpiX);
-				else if (description[i] == PacketProperty.Y) packet[i] = (int)Math.Round(location.Y * 2540 / dpiY);
+				if (description[i] == PacketProperty.X) packet[i] = (int)Math.Round(location.X * 2540 / m_dpi.Width);
+				else if (description[i] == PacketProperty.Y) packet[i] = (int)Math.Round(location.Y * 2540 / m_dpi.Height);
 				else if (description[i] == PacketProperty.PacketStatus) packet[i] = down ? 1 : 0;
 				else if (description[i] == PacketProperty.TimerTick) packet[i] = Environment.TickCount;
 			}
