@@ -108,16 +108,19 @@ public class ConverterTests : IDisposable
 		}
 		string cwd = Environment.CurrentDirectory;
 		Environment.CurrentDirectory = m_dir;
-		string printed;
+		string printed, rerun;
 		try
 		{
-			printed = Ui.Console(() => Ui.Call(typeof(InkToInkPicture).Assembly.GetType("GALROREN.Ink.InkToInkConverter"), "Main",
-				new object[] { new[] { input, "notes.txt", "old/missing.ink" } }));
+			Action<string[]> main = args => Ui.Call(typeof(InkToInkPicture).Assembly.GetType("GALROREN.Ink.InkToInkConverter"), "Main", new object[] { args });
+			printed = Ui.Console(() => main(new[] { input, "notes.txt", "old/missing.ink" }));
+			rerun = Ui.Console(() => main(new[] { input, "old/missing.ink" }));
 		}
 		finally { Environment.CurrentDirectory = cwd; }
 		Assert.Contains("Stroke is not in the old format", printed);
 		Assert.Contains("Unknown extension, must be .ink or .ink.gif", printed);
 		Assert.Contains("Couldn't find the file", printed);
+		Assert.Contains("Couldn't create the file: " + Path.Combine("convertedInk", "study.ink.gif"), rerun);
+		Assert.Contains("Couldn't find the file", rerun);
 
 		Microsoft.Ink.Ink converted = new Microsoft.Ink.Ink();
 		converted.Load(File.ReadAllBytes(Path.Combine(m_dir, "convertedInk", "study.ink.gif")));

@@ -59,6 +59,7 @@ public class FloorplanStudyTests : IDisposable
 		Assert.Contains("one is currently blank", Ui.Answering(() => Main(blankId, m_dir)).Single());
 		Assert.Contains("same id: 1", Ui.Answering(() => Main(duplicate, m_dir)).Single());
 		Assert.Contains("directory does not exist", Ui.Answering(() => Main(Ui.Sample("instructions.txt"), m_dir + "/none")).Single());
+		Assert.StartsWith("Error loading instructions: ", Ui.Answering(() => Main(Path.Combine(m_dir, "none.txt"), m_dir)).Single());
 	}
 
 	[Fact]
@@ -78,7 +79,7 @@ public class FloorplanStudyTests : IDisposable
 		Open();
 		Ui.Line(Canvas);
 		Ui.Click(m_form, "nextButton_Click");
-		Assert.True(File.Exists(Saved("11")));
+		Assert.True(File.Exists(Saved("1-1")));
 		Assert.Equal(1, Ui.Get<ImageList>(Strip, "imageList").Images.Count);
 		Assert.True(Canvas.IsInkEmpty());
 		Assert.Equal(2, Ui.Get<int>(m_form, "m_subTaskCounter"));
@@ -97,16 +98,31 @@ public class FloorplanStudyTests : IDisposable
 		Ui.Click(m_form, "nextButton_Click");
 		Ui.Line(Canvas);
 		Ui.Click(m_form, "doneButton_Click");
-		Assert.True(File.Exists(Saved("12")));
+		Assert.True(File.Exists(Saved("1-2")));
 		Assert.StartsWith("Draw the floorplan of your office,", Prompt);
 		Ui.Line(Canvas);
 		Ui.Click(m_form, "doneButton_Click");
-		Assert.True(File.Exists(Saved("21")));
+		Assert.True(File.Exists(Saved("2-1")));
 		Ui.Line(Canvas);
 		var seen = Ui.Answering(() => Ui.Click(m_form, "doneButton_Click"));
-		Assert.True(File.Exists(Saved("31")));
+		Assert.True(File.Exists(Saved("3-1")));
 		Assert.Equal(new[] { "Thank you: Thank you for your time." }, seen);
 		Assert.True(m_form.IsDisposed);
+	}
+
+	[Fact]
+	public void J4_EverySketchOfEveryPromptKeepsItsOwnFile()
+	{
+		m_form = new FloorplanForm(new UserEntryInstructionSet(new StringReader("Set\nS1\n1 a\n11 b\n")), m_dir + Path.DirectorySeparatorChar);
+		Ui.Answering(m_form.Show, Ui.Names("Ann Lee"));
+		for (int sketch = 1; sketch <= 11; sketch++)
+		{
+			Ui.Line(Canvas);
+			Ui.Click(m_form, sketch < 11 ? "nextButton_Click" : "doneButton_Click");
+		}
+		Ui.Line(Canvas);
+		Ui.Answering(() => Ui.Click(m_form, "doneButton_Click"));
+		Assert.Equal(12, Directory.GetFiles(Path.Combine(m_dir, "Ann_Lee")).Length);
 	}
 
 	[Fact]
@@ -135,7 +151,7 @@ public class FloorplanStudyTests : IDisposable
 		Ui.Click(m_form, "nextButton_Click");
 
 		Microsoft.Ink.Ink saved = new Microsoft.Ink.Ink();
-		saved.Load(File.ReadAllBytes(Saved("11")));
+		saved.Load(File.ReadAllBytes(Saved("1-1")));
 		Assert.Equal(new[] { "Ink", "DeletedInk", "Deletion" },
 			saved.Strokes.Cast<Stroke>().Select(s => ((StrokeTypes)s.ExtendedProperties[TimedInkPicture.strokeTypeGuid].Data).ToString()));
 		Assert.Equal(new byte[] { 0, 255, 255 }, saved.Strokes.Cast<Stroke>().Select(s => s.DrawingAttributes.Transparency));

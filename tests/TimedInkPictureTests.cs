@@ -27,6 +27,7 @@ public class TimedInkPictureTests
 			Ui.Draw(picture, MouseButtons.Right, new Point(30, 20), new Point(31, 21));
 			MemoryStream saved = new MemoryStream();
 			Assert.True(picture.WriteInk(saved, PersistenceFormat.Gif));
+			Assert.Equal(1, picture.Ink.Strokes.Count);
 			saved.Position = 0;
 			using (TimedInkPicture loaded = new TimedInkPicture())
 			{

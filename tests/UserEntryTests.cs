@@ -65,6 +65,7 @@ public class UserEntryTests : IDisposable
 		Assert.StartsWith("Invocation Error: You must pass", Ui.Answering(() => Main()).Single());
 		Assert.Contains("same id: 1", Ui.Answering(() => Main(duplicate, m_dir)).Single());
 		Assert.Contains("directory does not exist", Ui.Answering(() => Main(Copy("instructions.txt"), m_dir + "/none")).Single());
+		Assert.StartsWith("Error loading instructions: ", Ui.Answering(() => Main(Path.Combine(m_dir, "none.txt"), m_dir)).Single());
 	}
 
 	[Fact]
@@ -99,10 +100,16 @@ public class UserEntryTests : IDisposable
 
 		Assert.StartsWith("Nothing to save...", Ui.Answering(() => Ui.Click(form, "doneButton_Click")).Single());
 		Ui.Line(Canvas(form));
+		string folder = Path.Combine(m_dir, "Ann_Lee");
+		Directory.Move(folder, folder + "-away");
+		Assert.StartsWith("Trouble saving file", Ui.Answering(() => Ui.Click(form, "doneButton_Click")).Single());
+		Assert.False(Canvas(form).IsInkEmpty());
+		Assert.StartsWith("Draw the floorplan of your office,", Prompt(form));
+		Directory.Move(folder + "-away", folder);
 		Ui.Click(form, "doneButton_Click");
 		Assert.True(File.Exists(Path.Combine(m_dir, "Ann_Lee", "Ann_Lee-S1-2.ink.gif")));
 		Ui.Line(Canvas(form));
-		Assert.Equal(new[] { "Thank you for your time.: Thank you" }, Ui.Answering(() => Ui.Click(form, "doneButton_Click")));
+		Assert.Equal(new[] { "Thank you: Thank you for your time." }, Ui.Answering(() => Ui.Click(form, "doneButton_Click")));
 		Assert.True(form.IsDisposed);
 	}
 }

@@ -100,7 +100,9 @@ namespace GALROREN.Ink
 			if (this.Ink.Strokes.Count <= 0) return false;
 
 
-			// Combine the erased ink and the visual ink to create the complete set of ink
+			// Combine the erased ink and a copy of the visual ink to create the complete set of ink,
+			// so the visual ink itself never takes in the erased strokes
+			Microsoft.Ink.Ink completeInk = this.Ink.ExtractStrokes(this.Ink.Strokes, ExtractFlags.CopyFromOriginal);
 			if (m_erasedInk.Strokes.Count > 0)
 			{
 				// Playback script requires that the erased ink be invisible
@@ -108,10 +110,10 @@ namespace GALROREN.Ink
 				attributes.Transparency = 255;
 				m_erasedInk.Strokes.ModifyDrawingAttributes(attributes);
 
-				this.Ink.AddStrokesAtRectangle(m_erasedInk.Strokes, m_erasedInk.Strokes.GetBoundingBox());
+				completeInk.AddStrokesAtRectangle(m_erasedInk.Strokes, m_erasedInk.Strokes.GetBoundingBox());
 			}
 
-			byte[] binaryInk = this.Ink.Save( format, CompressionMode.Maximum );
+			byte[] binaryInk = completeInk.Save( format, CompressionMode.Maximum );
 			theStream.Write(binaryInk, 0, binaryInk.Length);
 
 			return true;

@@ -99,9 +99,18 @@ namespace GALROREN.Ink
 			m_inputStream = new FileStream(inName, FileMode.Open);
 			m_outputStream = new StreamWriter(new FileStream(outName, 
 				FileMode.Create));
-			// The ink must be loaded before ConvertInk, which closes both streams.
-			m_ink = LoadInk();
-			ConvertInk();
+			// The ink must be loaded before ConvertInk, which closes both streams. Should either
+			// fail, the finally block closes them.
+			try
+			{
+				m_ink = LoadInk();
+				ConvertInk();
+			}
+			finally
+			{
+				m_inputStream.Close();
+				m_outputStream.Close();
+			}
 		}
 		private Microsoft.Ink.Ink LoadInk()
 		{

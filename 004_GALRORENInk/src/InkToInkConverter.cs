@@ -49,19 +49,23 @@ namespace GALROREN.Ink
 			try 
 			{
 				m_inputStream = new FileStream(inName, FileMode.Open);
-				// CreateNew throws IOException if the output already exists, and that is not
-				// caught here, so a rerun stops the whole batch.
+				// CreateNew throws IOException if the output already exists. That is reported
+				// below and the file is skipped, so a rerun goes on with the rest of the batch.
 				m_outputStream = new FileStream(outName, FileMode.CreateNew);
 			} 
 			catch (FileNotFoundException e) 
 			{
 				Console.WriteLine("Couldn't find the file: " + e.FileName);
 			}
+			catch (IOException e) 
+			{
+				Console.WriteLine("Couldn't create the file: " + outName + " (" + e.Message + ")");
+			}
 		}
 
 		public void ConvertInk()
 		{
-			// Either stream stays null only when a file was not found in the constructor.
+			// Either stream stays null only when the constructor could not open it.
 			if ((m_inputStream != null)&&(m_outputStream != null) ) 
 			{
 				byte[] inputBytes = new byte[m_inputStream.Length];

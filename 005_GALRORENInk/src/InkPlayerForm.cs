@@ -220,8 +220,14 @@ namespace GALROREN.Ink
 				System.IO.Stream stream = openFileDialog.OpenFile();
 				if( stream != null )
 				{
-					LoadInk( stream );
-					stream.Close();
+					try
+					{
+						LoadInk( stream );
+					}
+					finally
+					{
+						stream.Close();
+					}
 				}
 			}
 		}
@@ -384,6 +390,7 @@ namespace GALROREN.Ink
 					Pen thick = new Pen( Color.HotPink, 3 );
 					thick.DashStyle = System.Drawing.Drawing2D.DashStyle.DashDot;
 					g.DrawRectangle( thick, dashRect );
+					thick.Dispose();
 				}
 			}
 

@@ -110,11 +110,6 @@ namespace GALROREN.Ink
 			// Id 5 give "data\Ann_Lee\Ann_Lee-2-5.ink.gif". FileMode.Create below overwrites an
 			// existing file.
 			string fileName = m_outputPath + m_userName + "-" + this.InstructionSet.Id + "-" +this.CurrentInstruction.Id +  ".ink.gif";
-			if (m_currentIndex < m_instructionSet.ImageNames.Count)
-			{
-				this.timedInkPicture.BackgroundImage = new Bitmap(ImageFolder + CurrentImageName);
-				this.timedInkPicture.Size = timedInkPicture.BackgroundImage.Size;				
-			}
 			FileStream fs = null;
 			try
 			{
@@ -132,8 +127,8 @@ namespace GALROREN.Ink
 			{
 				MessageBox.Show("There was a problem saving the data. The file: " + fileName + " could not be created.\n\nThe problem was: "+ e.Message + "\n\n" + e.StackTrace,"Trouble saving file",
 					MessageBoxButtons.OK,MessageBoxIcon.Warning);
-				
-
+				// The ink stays and the participant stays on the same instruction.
+				return false;
 			}
 			finally
 			{
@@ -144,7 +139,7 @@ namespace GALROREN.Ink
 					fs.Close();
 				}
 			}
-			// Ink is cleared only after the write attempt, so the next instruction starts on an
+			// Ink is cleared only after a successful write, so the next instruction starts on an
 			// empty canvas.
 			this.timedInkPicture.ResetInk();
 			this.timedInkPicture.Invalidate();
@@ -339,9 +334,10 @@ namespace GALROREN.Ink
 			}
 			// load entries
 			UserEntryInstructionSet set;
-			FileStream fs = new FileStream(inputFilePath,FileMode.Open);
+			FileStream fs = null;
 			try
 			{
+				fs = new FileStream(inputFilePath,FileMode.Open);
 				if (args.Length == 3)
 				{
 
@@ -361,6 +357,12 @@ namespace GALROREN.Ink
 					message = message + "\n\n" + e.InnerException.Message;
 				}
 				MessageBox.Show(message,"Error loading instructions",MessageBoxButtons.OK,MessageBoxIcon.Warning);
+				return;
+			}
+			catch (IOException e)
+			{
+				// An input file that is missing or cannot be read.
+				MessageBox.Show(e.Message,"Error loading instructions",MessageBoxButtons.OK,MessageBoxIcon.Warning);
 				return;
 			}			// check paths
 			// The trailing separator lets later code append names directly. For example, "data"
@@ -386,9 +388,15 @@ namespace GALROREN.Ink
 				// here before UpdateInstruction can index past the end.
 				if (m_currentIndex == m_instructionSet.Instructions.Count)
 				{
-					MessageBox.Show((IWin32Window)this,"Thank you", "Thank you for your time.",MessageBoxButtons.OK);
+					MessageBox.Show((IWin32Window)this,"Thank you for your time.", "Thank you",MessageBoxButtons.OK);
 					Close();
 					return;
+				}
+				// The list names the image of each instruction, so it is read at the new index.
+				if (m_currentIndex < m_instructionSet.ImageNames.Count)
+				{
+					this.timedInkPicture.BackgroundImage = new Bitmap(ImageFolder + CurrentImageName);
+					this.timedInkPicture.Size = timedInkPicture.BackgroundImage.Size;				
 				}
 				UpdateInstruction();
 			}

@@ -91,9 +91,10 @@ namespace GALROREN.Ink.FloorplanStudy
 
 		private bool SaveDrawing()
 		{
-			// Instruction id and counter are joined directly. For example, output "C:\d\Ann\",
-			// user "Ann", set "S1", instruction "3", counter 2 gives "C:\d\Ann\Ann-S1-32.ink.gif".
-			string fileName = m_outputPath + this.m_userName + "-" +InstructionSet.Id + "-" + CurrentInstruction.Id +  m_subTaskCounter + ".ink.gif";
+			// A hyphen separates instruction id and counter, so that instruction 1 sketch 11 and
+			// instruction 11 sketch 1 get different names. For example, output "C:\d\Ann\", user
+			// "Ann", set "S1", instruction "3", counter 2 gives "C:\d\Ann\Ann-S1-3-2.ink.gif".
+			string fileName = m_outputPath + this.m_userName + "-" +InstructionSet.Id + "-" + CurrentInstruction.Id + "-" + m_subTaskCounter + ".ink.gif";
 			System.IO.FileStream resultFile = null;
 			try 
 			{
@@ -270,11 +271,12 @@ namespace GALROREN.Ink.FloorplanStudy
 				return;
 			}
 			UserEntryInstructionSet instructions;
-			System.IO.FileStream fileStream = new System.IO.FileStream(inputFilePath, System.IO.FileMode.Open);
-			// Only ApplicationException from parsing is reported here. The finally block closes
-			// the stream in every case.
+			System.IO.FileStream fileStream = null;
+			// A file that cannot be opened and an ApplicationException from parsing are reported
+			// here. The finally block closes the stream in every case.
 			try 
 			{
+				fileStream = new System.IO.FileStream(inputFilePath, System.IO.FileMode.Open);
 				instructions = new UserEntryInstructionSet(new System.IO.StreamReader(fileStream));
 			}
 			catch (ApplicationException ae)
@@ -285,6 +287,11 @@ namespace GALROREN.Ink.FloorplanStudy
 					message += "\n\n" + ae.InnerException.Message;
 				}
 				MessageBox.Show(message, "Error loading instructions", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
+			catch (System.IO.IOException ioe)
+			{
+				MessageBox.Show(ioe.Message, "Error loading instructions", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;
 			}
 			finally

@@ -36,6 +36,9 @@ namespace GALROREN.Ink.FloorplanStudy
 
 				// The viewer is not in components, so it is disposed here.
 				m_imageViewer.Dispose();
+				// The loaded images lock their files until they are disposed.
+				foreach (Image image in m_images)
+					image.Dispose();
 			}
 			base.Dispose( disposing );
 		}
