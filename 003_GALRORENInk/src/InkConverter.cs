@@ -100,16 +100,17 @@ namespace GALROREN.Ink
 			m_outputStream = new StreamWriter(new FileStream(outName, 
 				FileMode.Create));
 			// The ink must be loaded before ConvertInk, which closes both streams. Should either
-			// fail, the finally block closes them.
+			// fail, they are closed here before the error goes on to Main.
 			try
 			{
 				m_ink = LoadInk();
 				ConvertInk();
 			}
-			finally
+			catch
 			{
 				m_inputStream.Close();
 				m_outputStream.Close();
+				throw;
 			}
 		}
 		private Microsoft.Ink.Ink LoadInk()
