@@ -24,10 +24,10 @@ public class FloorplanStudyTests : IDisposable
 	static UserEntryInstructionSet SampleSet() =>
 		new UserEntryInstructionSet(new StringReader(File.ReadAllText(Ui.Sample("instructions.txt"))));
 
-	/// <summary>The study window over the sample set, opened by the participant of that name.</summary>
-	FloorplanForm Open(string name = "Ann Lee")
+	/// <summary>The study window over the set (the sample set if none), opened by the participant of that name.</summary>
+	FloorplanForm Open(string name = "Ann Lee", UserEntryInstructionSet set = null)
 	{
-		m_form = new FloorplanForm(SampleSet(), m_dir + Path.DirectorySeparatorChar);
+		m_form = new FloorplanForm(set ?? SampleSet(), m_dir + Path.DirectorySeparatorChar);
 		Ui.Answering(m_form.Show, Ui.Names(name));
 		return m_form;
 	}
@@ -113,8 +113,7 @@ public class FloorplanStudyTests : IDisposable
 	[Fact]
 	public void J4_EverySketchOfEveryPromptKeepsItsOwnFile()
 	{
-		m_form = new FloorplanForm(new UserEntryInstructionSet(new StringReader("Set\nS1\n1 a\n11 b\n")), m_dir + Path.DirectorySeparatorChar);
-		Ui.Answering(m_form.Show, Ui.Names("Ann Lee"));
+		Open(set: new UserEntryInstructionSet(new StringReader("Set\nS1\n1 a\n11 b\n")));
 		for (int sketch = 1; sketch <= 11; sketch++)
 		{
 			Ui.Line(Canvas);
