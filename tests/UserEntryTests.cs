@@ -87,7 +87,7 @@ public class UserEntryTests : IDisposable
 		Ui.Line(Canvas(form));
 		Ui.Line(Canvas(form), 100, 60);
 		Rectangle first = Canvas(form).Ink.Strokes[0].GetBoundingBox();
-		Ui.Click(form, "button1_Click_1");
+		Ui.Click(form, "undo_button_Click");
 		Assert.Equal(first, Canvas(form).Ink.Strokes.GetBoundingBox());
 		Ui.Click(form, "doneButton_Click");
 		string saved = Path.Combine(m_dir, "Ann_Lee", "Ann_Lee-S1-1.ink.gif");

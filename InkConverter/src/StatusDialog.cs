@@ -10,7 +10,7 @@ namespace GALROREN.Ink
 	/// </summary>
 	public class StatusDialog : System.Windows.Forms.Form
 	{
-		private System.Windows.Forms.Label Label;
+		private System.Windows.Forms.Label convertingLabel;
 		public System.Windows.Forms.TextBox convertedFilesBox;
 		public System.Windows.Forms.Label nowConvertingBox;
 		/// <summary>
@@ -45,19 +45,19 @@ namespace GALROREN.Ink
 		private void InitializeComponent()
 		{
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(StatusDialog));
-			this.Label = new System.Windows.Forms.Label();
+			this.convertingLabel = new System.Windows.Forms.Label();
 			this.convertedFilesBox = new System.Windows.Forms.TextBox();
 			this.nowConvertingBox = new System.Windows.Forms.Label();
 			this.doneButton = new System.Windows.Forms.Button();
 			this.convertedLabel = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
-			// Label
+			// convertingLabel
 			// 
-			this.Label.Location = new System.Drawing.Point(16, 32);
-			this.Label.Name = "Label";
-			this.Label.TabIndex = 0;
-			this.Label.Text = "Converting File:";
+			this.convertingLabel.Location = new System.Drawing.Point(16, 32);
+			this.convertingLabel.Name = "convertingLabel";
+			this.convertingLabel.TabIndex = 0;
+			this.convertingLabel.Text = "Converting File:";
 			// 
 			// convertedFilesBox
 			// 
@@ -107,7 +107,7 @@ namespace GALROREN.Ink
 																		  this.doneButton,
 																		  this.nowConvertingBox,
 																		  this.convertedFilesBox,
-																		  this.Label});
+																		  this.convertingLabel});
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "StatusDialog";
 			this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;

@@ -330,14 +330,14 @@ namespace GALROREN.Ink
 		{
 			if (IsErasing(e.Cursor))
 			{
-				int numPackets = e.Stroke.PacketSize;
+				int packetSize = e.Stroke.PacketSize;
 				Point pt = Point.Empty;
 				
 				// If we are erasing, move the points to the erased ink with the matching points
 				for (int i = 0; i < e.PacketCount; i++)
 				{
-				          pt.X = e.PacketData[ i * numPackets + XPacketIndex ];
-				          pt.Y = e.PacketData[ i * numPackets + YPacketIndex ];
+				          pt.X = e.PacketData[ i * packetSize + XPacketIndex ];
+				          pt.Y = e.PacketData[ i * packetSize + YPacketIndex ];
 						  EraseStrokes(pt, e.Stroke);
 				}
 			}

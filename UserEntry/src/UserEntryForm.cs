@@ -246,7 +246,7 @@ namespace GALROREN.Ink
 			this.Conrols.Size = new System.Drawing.Size(520, 104);
 			this.Conrols.TabIndex = 2;
 			this.Conrols.TabStop = false;
-			this.Conrols.Enter += new System.EventHandler(this.groupBox1_Enter);
+			this.Conrols.Enter += new System.EventHandler(this.Conrols_Enter);
 			// 
 			// panel1
 			// 
@@ -267,7 +267,7 @@ namespace GALROREN.Ink
 			this.undo_button.Size = new System.Drawing.Size(136, 28);
 			this.undo_button.TabIndex = 2;
 			this.undo_button.Text = "Undo";
-			this.undo_button.Click += new System.EventHandler(this.button1_Click_1);
+			this.undo_button.Click += new System.EventHandler(this.undo_button_Click);
 			// 
 			// doneButton
 			// 
@@ -305,10 +305,10 @@ namespace GALROREN.Ink
 		[STAThread]
 		static void Main(string[] args)
 		{
-			string inputFilePath = null, outputFolder = null, inputFilePath2 = " ";
+			string inputFilePath = null, outputFolder = null, imageListPath = " ";
 	
 			// One argument writes to the current folder. Two arguments give input and output.
-			// Three add a second input file.
+			// Three add the image list.
 			if (args.Length == 2)
 			{
 				inputFilePath = args[0];
@@ -325,7 +325,7 @@ namespace GALROREN.Ink
 
 				inputFilePath = args[0];
 				outputFolder =  args[1];
-				inputFilePath2 = args[2];
+				imageListPath = args[2];
 			}
 			else
 			{
@@ -341,8 +341,8 @@ namespace GALROREN.Ink
 				if (args.Length == 3)
 				{
 
-					FileStream fs2 = new FileStream(inputFilePath2,FileMode.Open);
-					set = new UserEntryInstructionSet(new StreamReader(fs),new StreamReader(fs2));
+					FileStream imageListStream = new FileStream(imageListPath,FileMode.Open);
+					set = new UserEntryInstructionSet(new StreamReader(fs),new StreamReader(imageListStream));
 				}
 				else
 				{
@@ -403,23 +403,23 @@ namespace GALROREN.Ink
 		}
 		private void GetUserNameAndCreateDir()
 		{
-			GetNameDialog getName = new GetNameDialog();
+			GetNameDialog nameDialog = new GetNameDialog();
 			// The loop repeats until a name is given whose folder did not exist and could be
 			// created. Cancel closes the form and exits the application.
 			while (m_userName == null)
 			{
 
-				DialogResult result = getName.ShowDialog();
+				DialogResult result = nameDialog.ShowDialog();
 				if (result == DialogResult.OK)
 				{
 					// Spaces become underscores, so "Ann Lee" becomes "Ann_Lee" in folder and file
 					// names.
-					m_userName = getName.NameText.Replace(' ','_');
+					m_userName = nameDialog.NameText.Replace(' ','_');
 				}
 				else
 				{
-					getName.Close();
-					getName.Dispose();
+					nameDialog.Close();
+					nameDialog.Dispose();
 					Close();
 					Application.Exit();
 					return;
@@ -448,7 +448,7 @@ namespace GALROREN.Ink
 
 			}
 
-			getName.Dispose();
+			nameDialog.Dispose();
 		}
 
 		private void UserEntryForm_Load(object sender, System.EventArgs e)
@@ -470,7 +470,7 @@ namespace GALROREN.Ink
 		{
 		}
 
-		private void groupBox1_Enter(object sender, System.EventArgs e)
+		private void Conrols_Enter(object sender, System.EventArgs e)
 		{
 		
 		}
@@ -485,7 +485,7 @@ namespace GALROREN.Ink
 		
 		}
 
-		private void button1_Click_1(object sender, System.EventArgs e)
+		private void undo_button_Click(object sender, System.EventArgs e)
 		{
 			// The count check skips an empty canvas. Otherwise the newest stroke is removed.
 			if (timedInkPicture.Ink.Strokes.Count > 0)
