@@ -173,7 +173,7 @@ namespace GALROREN.Ink
 			else
 				m_numTimelessStrokes++;
 			int[] ticks = null;
-			float sampleRate = 120.0f;
+			float sampleRate = TimedInkPicture.SAMPLE_RATE;
 			if (HasTimerTicks(theStroke))
 				ticks = theStroke.GetPacketValuesByProperty(PacketProperty.TimerTick);
 			else

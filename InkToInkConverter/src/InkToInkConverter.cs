@@ -31,8 +31,7 @@ namespace GALROREN.Ink
 					// "convertedInk\\b.ink".
 					string fileName = Path.Combine(targetFolderName, Path.GetFileName(arg));
 					Console.WriteLine(fileName);
-					InkToInkConverter inkConverter = new InkToInkConverter(arg,fileName);
-					inkConverter.ConvertInk();
+					new InkToInkConverter(arg,fileName).ConvertInk();
 				}
 				else
 				{
@@ -101,7 +100,7 @@ namespace GALROREN.Ink
 				long startTime = (long)(theStroke.ExtendedProperties[TimedInkPicture.oldStartTimeGuid].Data);
 				theStroke.ExtendedProperties.Remove(TimedInkPicture.oldStartTimeGuid);
 				theStroke.ExtendedProperties.Add(TimedInkPicture.startTimeGuid,startTime);
-				theStroke.ExtendedProperties.Add(TimedInkPicture.sampleRateGuid,(float)120);
+				theStroke.ExtendedProperties.Add(TimedInkPicture.sampleRateGuid,TimedInkPicture.SAMPLE_RATE);
 				theStroke.ExtendedProperties.Remove(TimedInkPicture.oldTimeStampsGuid);
 			}
 			else 

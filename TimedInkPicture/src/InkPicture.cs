@@ -49,7 +49,7 @@ namespace GALROREN.Ink
 		/// The sample rate of the digitizer. We would normally query this from the tablet class,
 		/// but all of our current tablets are 120Hz
 		/// </summary>
-		private const float SAMPLE_RATE = 120.0f;
+		internal const float SAMPLE_RATE = 120.0f;
 
 		private const int XPacketIndex = 0;
 		private const int YPacketIndex = 1;
@@ -249,9 +249,9 @@ namespace GALROREN.Ink
 			base.DefaultDrawingAttributes.IgnorePressure = false;
 			base.DefaultDrawingAttributes.PenTip = PenTip.Ball;		//default
 			base.DefaultDrawingAttributes.RasterOperation = RasterOperation.CopyPen;
-			base.DefaultDrawingAttributes.Transparency = (Byte)0;
-			base.DefaultDrawingAttributes.Width = (float)50.0;
-			base.DefaultDrawingAttributes.Height = (float)1.0;
+			base.DefaultDrawingAttributes.Transparency = 0;
+			base.DefaultDrawingAttributes.Width = 50.0f;
+			base.DefaultDrawingAttributes.Height = 1.0f;
 		}
 
 		private void SetTablet(Microsoft.Ink.Tablet tablet)

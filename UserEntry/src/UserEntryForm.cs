@@ -388,7 +388,7 @@ namespace GALROREN.Ink
 				// here before UpdateInstruction can index past the end.
 				if (m_currentIndex == m_instructionSet.Instructions.Count)
 				{
-					MessageBox.Show((IWin32Window)this,"Thank you for your time.", "Thank you",MessageBoxButtons.OK);
+					MessageBox.Show(this,"Thank you for your time.", "Thank you",MessageBoxButtons.OK);
 					Close();
 					return;
 				}
@@ -409,8 +409,7 @@ namespace GALROREN.Ink
 			while (m_userName == null)
 			{
 
-				DialogResult result = nameDialog.ShowDialog();
-				if (result == DialogResult.OK)
+				if (nameDialog.ShowDialog() == DialogResult.OK)
 				{
 					// Spaces become underscores, so "Ann Lee" becomes "Ann_Lee" in folder and file
 					// names.

@@ -374,15 +374,13 @@ namespace GALROREN.Ink.FloorplanStudy
 		{
 			// Stays on the same prompt. The counter advances only after a save, so the next sketch
 			// gets the next number.
-			bool success = SaveDrawing();
-			if (success)
+			if (SaveDrawing())
 				m_subTaskCounter++;
 		}
 
 		private void doneButton_Click(object sender, System.EventArgs e)
 		{
-			bool success = SaveDrawing();
-			if (success)
+			if (SaveDrawing())
 			{
 				m_currentIndex++;
 				// Closes once the last prompt is done, before UpdateInstruction could index past
